@@ -53,6 +53,7 @@ public class ARPrint_Manager : MonoBehaviour
         // Awake runs before any Start in the scene, so the back handler is hooked before the
         // interface can report ready. A missing interface component is swallowed here.
         zalviroInterface.InterfaceReady += onInterfaceReady;
+        zalviroInterface.UserInterfaceError += onUserInterfaceError;
        }
        catch
        {
