@@ -34,8 +34,10 @@ public class Host
         scene.AddComponent<ARPrint_3D>().popoutAnchor = new GameObject("PopoutAnchor");
         scene.AddComponent<ARPrint_2D>().imageTarget = imageTarget;
         scene.AddComponent<ARPrint_Video>().imageTarget = imageTarget;
-        scene.AddComponent<ARPrint_Businesscard>().cardLabel = new GameObject("Businesscard").AddComponent<UILabel>();
-        scene.GetComponent<ARPrint_Businesscard>().cardLabel.gameObject.SetActive(false);
+        UILabel card = new GameObject("Businesscard").AddComponent<UILabel>();
+        card.gameObject.SetActive(false);
+        scene.AddComponent<ARPrint_Businesscard>().cardLabel = card;
+        // Before ARPrint_Weblink, which GetComponent<ARPrint_Webpage>() would find as well.
         scene.AddComponent<ARPrint_Webpage>();
         scene.AddComponent<ARPrint_Weblink>();
         scene.AddComponent<ARPrint_Analytics>().googleAnalytics = scene.AddComponent<GoogleAnalyticsV4>();

@@ -31,11 +31,6 @@ public class ARPrintTests
         get { return mHost.scene.GetComponent<ARPrint_Interface>().Interface.titleLabel.text; }
     }
 
-    private int Count(string text, string pattern)
-    {
-        return Regex.Matches(text, Regex.Escape(pattern)).Count;
-    }
-
     [Fact]
     public void StartShowsSearchingAndFocusesOnStartAndResume()
     {
@@ -64,7 +59,9 @@ public class ARPrintTests
         Run("target car");
         Assert.Equal("Calendar(Clone)", mHost.scene.GetComponent<ARPrint_Interface>().Interface.gameObject.name);
         Assert.Equal(90, mHost.scene.GetComponent<ARPrint_AR>().Model.transform.localEulerAngles.y);
-        Run("back", "target card");
+        Run("back");
+        Assert.Equal("Default(Clone)", mHost.scene.GetComponent<ARPrint_Interface>().Interface.gameObject.name);
+        Run("target card");
         Assert.Contains("FN:Ann Dealer", mHost.scene.GetComponent<ARPrint_Businesscard>().cardLabel.text);
     }
 
@@ -86,8 +83,9 @@ public class ARPrintTests
     {
         string output = Run("target poster");
         Assert.DoesNotContain("OpenURL", output);
-        Assert.Equal(1, Count(output, "Analytics event"));
+        Assert.Single(Regex.Matches(output, "Analytics event"));
         Assert.Contains("Could not find file", Run("back", "target nothing"));
+        Assert.DoesNotContain("Could not find file", Run("target nothing"));
         Assert.Contains("[Car] open: ar", Run("target car"));
     }
 
