@@ -490,6 +490,7 @@ public class ARPrint_Manager : MonoBehaviour
         string fileName = string.Empty;
         string folderName = string.Empty;
         
+        URL = URL.Replace('\\', '/');
         int lastIndex = URL.LastIndexOf('/');
         
         if (lastIndex > -1 && lastIndex < URL.Length)
