@@ -181,7 +181,7 @@ public class ARPrint_Manager : MonoBehaviour
         get { return gameObject.GetComponent<ARPrint_3D>(); }
     }
     
-    private ARPrint_Weblink arPRintWebLink
+    private ARPrint_Weblink arPrintWebLink
     {
         get 
         {
@@ -389,7 +389,7 @@ public class ARPrint_Manager : MonoBehaviour
         {
             try
             {
-                return arPRintWebLink.Visible;
+                return arPrintWebLink.Visible;
             }
             catch
             {
@@ -730,7 +730,7 @@ public class ARPrint_Manager : MonoBehaviour
         //if current active ContentType is weblink
         if (mTitle.Count > 2)
         {
-            arPRintWebLink.Destroy();
+            arPrintWebLink.Destroy();
         }
         else
         {       
