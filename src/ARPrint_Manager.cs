@@ -292,9 +292,7 @@ public class ARPrint_Manager : MonoBehaviour
     
     public string getJsonPath(string url)
     {
-        string fullURL = System.IO.Path.Combine(jsonPath, url) + NoCache;
-
-        return fullURL;
+        return System.IO.Path.Combine(jsonPath, url) + NoCache;
     }
     
     public string getContentPath(string url)
@@ -314,8 +312,7 @@ public class ARPrint_Manager : MonoBehaviour
             return url;
         }
         
-        string fullURL = System.IO.Path.Combine(serverVideoPath, url);
-        return fullURL;
+        return System.IO.Path.Combine(serverVideoPath, url);
     }
     
     public string get2DContentPath(string url)
@@ -327,8 +324,7 @@ public class ARPrint_Manager : MonoBehaviour
     
     public string getContactPath(string url)
     {
-        string fullURL = System.IO.Path.Combine(serverContactPath, url);
-       return fullURL;
+        return System.IO.Path.Combine(serverContactPath, url);
     }
     
     
